@@ -52,6 +52,7 @@ public class ServerNetworkManager : MonoBehaviour {
     }
 
     public void OnServerInitialized() {       
+        serverStarted = true;
         Invoke("EndLevel", 180);
         InvokeRepeating("timeDecrease", 1, 1);
     }
@@ -89,7 +90,7 @@ public class ServerNetworkManager : MonoBehaviour {
 
         foreach (GameObject go in players.Values)
         {
-            if (score < go.GetComponent<Character>().deaths) {
+            if (go.GetComponent<Character>().deaths < score) {
                 score = go.GetComponent<Character>().deaths;
 
                 name = go.GetComponent<Character>().playerName;                
