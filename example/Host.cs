@@ -7,6 +7,8 @@ using UnityEngine.UI;
 
 public static class Host
 {
+	const float Frame = 0.02f;
+
 	public static void Main() => Run(Console.In);
 
 	public static void Run(TextReader input)
@@ -18,7 +20,7 @@ public static class Host
 		{
 			try { Command(line.Split(' '), line); }
 			catch (Exception e) { Console.WriteLine(e.Message); }
-			Engine.Step(0.02f);
+			Engine.Step(Frame);
 		}
 	}
 
@@ -45,8 +47,9 @@ public static class Host
 		player.AddComponent<NetworkView>();
 		player.AddComponent<Character>();
 		player.AddComponent<Moartea>();
-		player.AddComponent<Fire>().bulletPrefab = Prefab("Bullet");
-		player.GetComponent<Fire>().bulletPrefab.AddComponent<BulletLimits>().Seconds = 2;
+		var bullet = Prefab("Bullet");
+		bullet.AddComponent<BulletLimits>().Seconds = 2;
+		player.AddComponent<Fire>().bulletPrefab = bullet;
 		new GameObject("PlayerInfo").AddComponent<PlayerInfo>().playerInfo = player;
 		new GameObject("Platform").tag = "platform";
 		new GameObject("Destroyer").tag = "destroyer";
@@ -83,7 +86,7 @@ public static class Host
 			case "name": players.setPlayerName(client(a[1]), string.Join(" ", a.Skip(2))); break;
 			case "hit": var (first, second) = (find(a[1]), find(a[2])); hit(first, second); hit(second, first); break;
 			case "keys": Input.held = a.Skip(1).Select(Enum.Parse<KeyCode>).ToHashSet(); break;
-			case "wait": for (int i = 0; i < Math.Round(double.Parse(a[1]) / 0.02); i++) Engine.Step(0.02f); break;
+			case "wait": for (int i = 0; i < Math.Round(double.Parse(a[1]) / Frame); i++) Engine.Step(Frame); break;
 			case "look": Engine.Active().ForEach(go => Console.WriteLine(go.name + " " + go.transform.position + " " + go.GetComponent<Text>()?.text
 				+ (go.GetComponent<Character>() is Character c ? c.playerName + " deaths " + c.deaths : ""))); break;
 			default: Console.WriteLine("unknown command: " + line); break;
