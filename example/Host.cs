@@ -82,8 +82,8 @@ public static class Host
 			case "call": find(a[1]).SendMessage(a[2]); break;
 			case "join": if (!Network.Connect("127.0.0.1", int.Parse(a[1]))) Console.WriteLine("refused"); break;
 			case "leave": Network.CloseConnection(client(a[1]), true); break;
-			case "input": players.handlePlayerInput(client(a[1]), a.Skip(2).Select(byte.Parse).ToArray()); break;
-			case "name": players.setPlayerName(client(a[1]), string.Join(" ", a.Skip(2))); break;
+			case "input": players.handlePlayerInput(client(a[1]), a.Skip(2).Select(byte.Parse).ToArray(), new NetworkMessageInfo { sender = client(a[1]) }); break;
+			case "name": players.setPlayerName(client(a[1]), string.Join(" ", a.Skip(2)), new NetworkMessageInfo { sender = client(a[1]) }); break;
 			case "hit": var (first, second) = (find(a[1]), find(a[2])); hit(first, second); hit(second, first); break;
 			case "keys": Input.held = a.Skip(1).Select(Enum.Parse<KeyCode>).ToHashSet(); break;
 			case "wait": for (int i = 0; i < Math.Round(double.Parse(a[1]) / Frame); i++) Engine.Step(Frame); break;

@@ -47,7 +47,7 @@ public class Object
 {
 	public string name;
 
-	// a memberwise copy; a field that held a component of the original gets the clone's own
+	// a field that held a component of the original gets the clone's own
 	public static Object Instantiate(Object original)
 	{
 		var go = (GameObject)original;
@@ -98,7 +98,7 @@ public class GameObject : Object
 	public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 	public void SetActive(bool value) => activeSelf = value;
 
-	// the method of that name on every component, of any visibility; an exception is logged and the rest still run
+	// an exception in one component is logged and the rest still run
 	public void SendMessage(string methodName, object value = null) => components.ToList().ForEach(c => Call(c, methodName, value));
 
 	internal static void Call(Component c, string methodName, object value)
@@ -199,6 +199,8 @@ public struct NetworkPlayer
 	public string ipAddress;
 	public override string ToString() => number.ToString();
 }
+
+public struct NetworkMessageInfo { public NetworkPlayer sender; }
 
 public static class Network
 {

@@ -29,14 +29,14 @@ public class ServerPlayerManager : MonoBehaviour {
     }
 
     [RPC]
-    public void handlePlayerInput(NetworkPlayer player, byte[] data) {
-        GameObject go = players[player] as GameObject;
+    public void handlePlayerInput(NetworkPlayer player, byte[] data, NetworkMessageInfo info) {
+        GameObject go = players[info.sender] as GameObject;
         go.GetComponent<Character>().receiveState(data);        
     }
 
     [RPC]
-    public void setPlayerName(NetworkPlayer player, string playerName) {
-        GameObject go = players[player] as GameObject;
+    public void setPlayerName(NetworkPlayer player, string playerName, NetworkMessageInfo info) {
+        GameObject go = players[info.sender] as GameObject;
         go.GetComponent<Character>().playerName= playerName;
     }
 }
