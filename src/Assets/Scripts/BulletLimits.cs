@@ -32,7 +32,7 @@ public class BulletLimits : MonoBehaviour {
         if (col.gameObject.tag == "Player")
         {
             Debug.Log("Whaam!!");                        
-            Vector2 direction = (Vector2)gameObject.transform.up;
+            Vector2 direction = transform.up;
             col.rigidbody.AddRelativeForce(direction * 10f, ForceMode2D.Impulse);
         }
         Fsss();

@@ -13,7 +13,7 @@ public class Fire : MonoBehaviour {
             cooldownTimer = fireDelay;
             Invoke("nulifyCooldown", fireDelay);
             Vector3 offset = transform.rotation * new Vector3(0, 0.6f, 0);                    
-            GameObject bullet = (GameObject)Instantiate(bulletPrefab, transform.position + offset, transform.rotation);     
+            Instantiate(bulletPrefab, transform.position + offset, transform.rotation);     
         }                
     }
 	

@@ -39,7 +39,7 @@ public class ServerNetworkManager : MonoBehaviour {
     void CaptureServerEvent(string msg) {          
         GameObject go = (GameObject)Instantiate(serverMessageInfo);
 		    ServerInfoItem serverInfoItem = go.GetComponent<ServerInfoItem>();
-		    serverInfoItem.lblServerInfo.text = string.Format(msg, new object[0]);
+		    serverInfoItem.lblServerInfo.text = msg;
 		    go.transform.SetParent(serverMessagePanel);        
     }
 
