@@ -23,7 +23,7 @@ public class BulletLimits : MonoBehaviour {
         }
         else
         {
-            Fsss();
+            DestroyBullet();
         }
     }
 
@@ -35,9 +35,9 @@ public class BulletLimits : MonoBehaviour {
             Vector2 direction = transform.up;
             col.rigidbody.AddRelativeForce(direction * 10f, ForceMode2D.Impulse);
         }
-        Fsss();
+        DestroyBullet();
     }
-    void Fsss()
+    void DestroyBullet()
     {
         Debug.Log("Destroy Bullet");
         Destroy(gameObject);

@@ -11,13 +11,13 @@ public class Fire : MonoBehaviour {
     public void fire() {
         if (cooldownTimer <= 0) {
             cooldownTimer = fireDelay;
-            Invoke("nulifyCooldown", fireDelay);
+            Invoke("nullifyCooldown", fireDelay);
             Vector3 offset = transform.rotation * new Vector3(0, 0.6f, 0);                    
             Instantiate(bulletPrefab, transform.position + offset, transform.rotation);     
         }                
     }
 	
-	void nulifyCooldown () {
+	void nullifyCooldown () {
         cooldownTimer = -1.0f;
 	}
 }

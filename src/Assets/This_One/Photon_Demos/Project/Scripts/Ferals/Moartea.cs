@@ -9,11 +9,11 @@ public class Moartea : MonoBehaviour {
     {
         if (coll.gameObject.tag == "destroyer")
         {
-            Invoke("MovePlyer", 5);
+            Invoke("MovePlayer", 5);
         }
     }
 
-    void MovePlyer() {
+    void MovePlayer() {
         Vector2 pos = new Vector2(Random.Range(-28f, 28f), 25);
         transform.position = pos;
         GetComponent<Character>().deaths++;
