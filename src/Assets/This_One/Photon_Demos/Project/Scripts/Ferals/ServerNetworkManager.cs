@@ -53,7 +53,7 @@ public class ServerNetworkManager : MonoBehaviour {
 
     public void OnServerInitialized() {       
         serverStarted = true;
-        Invoke("EndLevel", 180);
+        Invoke("EndLevel", time);
         InvokeRepeating("timeDecrease", 1, 1);
     }
 
@@ -76,7 +76,7 @@ public class ServerNetworkManager : MonoBehaviour {
         if (serverStarted)
         {
             lblServerIP.text = "127.0.0.1";
-            lblServerPort.text = "5300";
+            lblServerPort.text = listenPort.ToString();
         }        
     }
 
